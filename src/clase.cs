@@ -123,7 +123,11 @@ namespace TriluliluDownloader.App.UI
             string content = getContent(url);
             List<String> linkuri = ExtractLinks(content);
             File.WriteAllText(filename, string.Join("\n", linkuri.ToArray()));
-            System.Diagnostics.Process.Start(filename);
+            // pe Unix Process.Start(filename) nu ajunge la xdg-open: i-l dam direct
+            if (GetCurrentWindowsVersion() == WindowsVersions.Unix)
+                System.Diagnostics.Process.Start("xdg-open", filename);
+            else
+                System.Diagnostics.Process.Start(filename);
             return filename;
         }
 

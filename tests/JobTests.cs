@@ -40,4 +40,19 @@ public class JobTests
         new WebClient().DownloadFile(clase.genDownloadURL(FaraCache(link)), fisier);
         Assert.StartsWith(continut + "\n", File.ReadAllText(fisier));
     }
+
+    [Fact]
+    public void LoginChecksThePassword()
+    {
+        Assert.Equal("Logged in as ana.", clase.logare_trilulilu("ana", "ana-parola"));
+        Assert.Equal("Wrong user name or password.", clase.logare_trilulilu("ana", "gresita"));
+    }
+
+    [Fact]
+    public void CollectionListsTheUsersCollections()
+    {
+        string fisier = clase.GenerareColectie(PaginaAna);
+        Assert.Equal(new[] { "http://www.trilulilu.ro/colectie/ana/vara-2012", "http://www.trilulilu.ro/colectie/ana/favorite" },
+            File.ReadAllLines(fisier));
+    }
 }
