@@ -547,10 +547,13 @@ namespace TriluliluDownloader.App.UI
             string pattern2 = "\"";
             rawCode = rawCode.ToLower();
             // cautam toate referintele din cod
-            while (rawCode.IndexOf("<a href") != -1)
+            while (rawCode.IndexOf(pattern) != -1)
             {
                 int p1 = rawCode.IndexOf(pattern) + pattern.Length;
                 int p2 = rawCode.IndexOf(pattern2, p1);
+                // fara ghilimele de inchidere nu mai e nicio referinta
+                if (p2 == -1)
+                    break;
                 // daca am gasit o referinta valida
                 if (p2 > p1)
                 {

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using TriluliluDownloader.App.UI;
@@ -36,6 +37,11 @@ public class RuleTests
             + "<a class=\"item_details\" href=\"http://www.trilulilu.ro/ana/a1b2c3d4e5\">Song</a>"
             + "<a href=\"http://www.trilulilu.ro/login\">Login</a><div class=\"footer\"></div>";
         Assert.Equal(new[] { "http://www.trilulilu.ro/colectie/ana/vara" }, clase.ExtractLinks(pagina));
+        // pagini fara colectii, fara link simplu sau taiate inainte de ghilimele
+        Assert.Empty(clase.ExtractLinks("<a href=\"/\">Home</a>"));
+        Assert.Equal(new[] { "http://www.trilulilu.ro/colectie/ana/vara" },
+            clase.ExtractLinks("<a class=\"item_details\" href=\"http://www.trilulilu.ro/colectie/ana/vara\">Vara</a>"));
+        Assert.True(Task.Run(() => clase.ExtractLinks("<a class=\"item_details\" href=\"http://www.trilulilu.ro/colectie/ana")).Wait(5000));
     }
 
     [Fact]
