@@ -169,6 +169,7 @@ namespace TriluliluDownloader.App.UI
             string results = objStreamReader.ReadLine();
             process2.WaitForExit();
             process2.Close();
+            System.IO.File.Delete(filename);
             return results;
         }
 
@@ -182,7 +183,9 @@ namespace TriluliluDownloader.App.UI
                 appKeyURL.SetValue("", "URL: TriluliluDownloader Protocol");
                 appKeyURL.SetValue("URL Protocol", "");
                 appKeyURL.SetValue("DefaultIcon", "\"" + Application.ExecutablePath + ",1\"");
+                Microsoft.Win32.RegistryKey protocolKey = appKeyURL;
                 appKeyURL = appKeyURL.CreateSubKey(@"shell\open\command");
+                protocolKey.Close();
                 appKeyURL.SetValue("", "\"" + Application.ExecutablePath + "\" \"%1\"");
             }
             if (appKeyURL != null) //Dispose KEY-VALUE
@@ -293,6 +296,7 @@ namespace TriluliluDownloader.App.UI
 
                 }
             }
+            reader.Close();
             return titlu;
 
         }
@@ -326,6 +330,7 @@ namespace TriluliluDownloader.App.UI
 
                 }
             }
+            reader.Close();
             return user;
 
         }
@@ -371,6 +376,7 @@ namespace TriluliluDownloader.App.UI
 
                     }
                 }
+                reader.Close();
                 if (titlu == "")
                 {
                     titlu = "Type a Name of song";
@@ -412,6 +418,7 @@ namespace TriluliluDownloader.App.UI
                         #endregion
                     }
                 }
+                reader.Close();
             
            string jsonfull = phpread("http://www.trilulilu.ro/" + user + "/" + hash);
 
