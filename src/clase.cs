@@ -446,21 +446,16 @@ namespace TriluliluDownloader.App.UI
 
         public static string getContent(string URL)
         {
-            try
-            {
-                //### Get Webpage
-                //Creem un client care ne va prelua webpage-ul
-                HttpWebRequest req = (HttpWebRequest)WebRequest.Create(URL);
-                req.Method = "GET";
-                WebResponse response = req.GetResponse();
-                StreamReader stream = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
-                String content = stream.ReadToEnd();
-                stream.Close();
-                response.Close();
-                return content;
-            }
-            catch { return null; }
-
+            //### Get Webpage
+            //Creem un client care ne va prelua webpage-ul
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(URL);
+            req.Method = "GET";
+            WebResponse response = req.GetResponse();
+            StreamReader stream = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+            String content = stream.ReadToEnd();
+            stream.Close();
+            response.Close();
+            return content;
         }
         public static string[] GetStringInBetween(string strBegin, string strEnd, string strSource, bool includeBegin, bool includeEnd)
         {
