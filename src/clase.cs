@@ -512,7 +512,7 @@ namespace TriluliluDownloader.App.UI
             nonce = getNonce[0];
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(urlAddress);
             request.Method = "POST";
-            string postData = "action=login&username=" + utilizator + "&remember=1&PAS5WORD=" + hex_md5(parola + hex_md5(utilizator) + " + " + nonce + " + ") + "&PAS5W0RD=" + hex_md5(parola + " + " + hex_md5(utilizator + " + " + nonce)) +
+            string postData = "action=login&username=" + Uri.EscapeDataString(utilizator) + "&remember=1&PAS5WORD=" + hex_md5(parola + hex_md5(utilizator) + " + " + nonce + " + ") + "&PAS5W0RD=" + hex_md5(parola + " + " + hex_md5(utilizator + " + " + nonce)) +
 "&PA55WORD=" + hex_md5(" + " + hex_md5(nonce + utilizator) + " + " + parola ) + "&" +
 "PASSW0RD=" + hex_md5(hex_md5(parola) + " + " + nonce + " + " + utilizator)+ "&PA5SW0RD=" + hex_md5(hex_md5(" + " + utilizator + parola) + " + " + nonce)+ "&PA5SWORD=" + hex_md5( utilizator + " + " + hex_md5(nonce + " + " + parola))
 + "&PA55W0RD=" + hex_md5(nonce + hex_md5(" + " + parola + utilizator + " + " ))+ "&PASSWORD=" + nonce;

@@ -4,7 +4,7 @@
 # (http_proxy), so each request names its absolute URL; it answers from the small catalog below.
 import hashlib, json, os, secrets, time
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
-from urllib.parse import parse_qs, urlsplit
+from urllib.parse import parse_qs, parse_qsl, urlsplit
 
 CATALOG = {
     "ana": {"password": "ana-parola", "collections": ["Vara-2012", "favorite"],
@@ -76,8 +76,7 @@ class Handler(BaseHTTPRequestHandler):
 
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0))).decode()
-        # logare_trilulilu trimite formularul fara URL-encoding: il citim asa cum vine
-        form = dict(pair.partition("=")[::2] for pair in body.split("&"))
+        form = dict(parse_qsl(body))
         if self.url().path == "/login":
             return self.answer(200, login(form), "text/plain")
         self.answer(404, "not found")
