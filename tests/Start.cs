@@ -1,9 +1,8 @@
 // Intrarea testelor: Mono se poate prabusi la iesirea obisnuita din firele lui xunit, deci iesim cu Environment.Exit
 static class Start
 {
-    static int Main(string[] args)
+    static void Main(string[] args)
     {
         System.Environment.Exit(Xunit.Runner.InProc.SystemConsole.ConsoleRunner.Run(args).GetAwaiter().GetResult());
-        return 0;
     }
 }
