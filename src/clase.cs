@@ -155,20 +155,20 @@ namespace TriluliluDownloader.App.UI
             string filename = System.IO.Path.GetTempPath() + id;
             System.IO.File.WriteAllText(filename, exec);
 
-            System.Diagnostics.Process process2 = new System.Diagnostics.Process();
-            System.Diagnostics.ProcessStartInfo startInfo2 = new System.Diagnostics.ProcessStartInfo(Application.StartupPath + @"\php\php.exe");
-            startInfo2.Arguments = "-f \"" + filename + "\"";
-            startInfo2.UseShellExecute = false;
-            startInfo2.CreateNoWindow = true;
-            startInfo2.RedirectStandardOutput = true;
-            startInfo2.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            process2.StartInfo = startInfo2;
-            process2.Start();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(Application.StartupPath + @"\php\php.exe");
+            startInfo.Arguments = "-f \"" + filename + "\"";
+            startInfo.UseShellExecute = false;
+            startInfo.CreateNoWindow = true;
+            startInfo.RedirectStandardOutput = true;
+            startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+            process.StartInfo = startInfo;
+            process.Start();
 
-            System.IO.StreamReader objStreamReader = process2.StandardOutput;
+            System.IO.StreamReader objStreamReader = process.StandardOutput;
             string results = objStreamReader.ReadLine();
-            process2.WaitForExit();
-            process2.Close();
+            process.WaitForExit();
+            process.Close();
             System.IO.File.Delete(filename);
             return results;
         }
@@ -207,9 +207,9 @@ namespace TriluliluDownloader.App.UI
             string filename = System.IO.Path.GetTempPath() + clase.hex_md5(URL) + ".xml";
             if (!System.IO.File.Exists(filename))
             {
-                string respone = clase.getContent(URL);
-                string[] user = clase.GetStringInBetween("\"userid\":\"", "\"", respone.ToString(), false, false);
-                string[] hash = clase.GetStringInBetween("\"hash\":\"", "\"", respone.ToString(), false, false);
+                string response = clase.getContent(URL);
+                string[] user = clase.GetStringInBetween("\"userid\":\"", "\"", response.ToString(), false, false);
+                string[] hash = clase.GetStringInBetween("\"hash\":\"", "\"", response.ToString(), false, false);
                 string jsonfull = phpread("http://www.trilulilu.ro/" + user[0] + "/" + hash[0]);
 
                 JObject json = JObject.Parse(jsonfull.ToString());
