@@ -88,9 +88,7 @@ namespace TriluliluDownloader.App.UI
         }
         public static string getOsInfo()
         {
-            string osInfo;
-            osInfo = Convert.ToString(GetCurrentWindowsVersion());
-            return osInfo;
+            return Convert.ToString(GetCurrentWindowsVersion());
         }
         public static string getExtensieByURL(string url)
         {
@@ -208,11 +206,11 @@ namespace TriluliluDownloader.App.UI
             if (!System.IO.File.Exists(filename))
             {
                 string response = clase.getContent(URL);
-                string[] user = clase.GetStringInBetween("\"userid\":\"", "\"", response.ToString(), false, false);
-                string[] hash = clase.GetStringInBetween("\"hash\":\"", "\"", response.ToString(), false, false);
+                string[] user = clase.GetStringInBetween("\"userid\":\"", "\"", response, false, false);
+                string[] hash = clase.GetStringInBetween("\"hash\":\"", "\"", response, false, false);
                 string jsonfull = phpread("http://www.trilulilu.ro/" + user[0] + "/" + hash[0]);
 
-                JObject json = JObject.Parse(jsonfull.ToString());
+                JObject json = JObject.Parse(jsonfull);
                 string titlu = (string)json["titlu"];
                 string tip = (string)json["tip"];
                 string server = (string)json["server"];
@@ -422,7 +420,7 @@ namespace TriluliluDownloader.App.UI
             
            string jsonfull = phpread("http://www.trilulilu.ro/" + user + "/" + hash);
 
-           JObject json = JObject.Parse(jsonfull.ToString());
+           JObject json = JObject.Parse(jsonfull);
            string titlu = (string)json["titlu"];
            string tip = (string)json["tip"];
            string server = (string)json["server"];
@@ -508,7 +506,7 @@ namespace TriluliluDownloader.App.UI
             string urlAddress = "http://www.trilulilu.ro/login";
             string nonce = "";
             string content = getContent(urlAddress);
-            string[] getNonce = GetStringInBetween("<input id=\"login_nonce\" type=\"hidden\" value=\"", "\"", content.ToString(), false, false);
+            string[] getNonce = GetStringInBetween("<input id=\"login_nonce\" type=\"hidden\" value=\"", "\"", content, false, false);
             nonce = getNonce[0];
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(urlAddress);
             request.Method = "POST";
