@@ -116,8 +116,7 @@ namespace TriluliluDownloader.App.UI
         }
         public static string GenerareColectie(string url)
         {
-            string e = RandomString(10) + ".txt";
-            string filename = System.IO.Path.GetTempPath() + e;
+            string filename = System.IO.Path.GetTempPath() + RandomString(10) + ".txt";
             string content = getContent(url);
             List<String> linkuri = ExtractLinks(content);
             File.WriteAllText(filename, string.Join("\n", linkuri.ToArray()));
@@ -214,9 +213,6 @@ namespace TriluliluDownloader.App.UI
                 string titlu = (string)json["titlu"];
                 string tip = (string)json["tip"];
                 string server = (string)json["server"];
-                string exp = (string)json["exp"];
-                string sig = (string)json["sig"];
-                string key = (string)json["key"];
                 string thumb = (string)json["thumb"];
                 // Write down the XML declaration
                 XmlTextWriter xmlWriter = new XmlTextWriter(filename, null);
@@ -421,13 +417,10 @@ namespace TriluliluDownloader.App.UI
            string jsonfull = phpread("http://www.trilulilu.ro/" + user + "/" + hash);
 
            JObject json = JObject.Parse(jsonfull);
-           string titlu = (string)json["titlu"];
            string tip = (string)json["tip"];
            string server = (string)json["server"];
            string exp = (string)json["exp"];
            string sig = (string)json["sig"];
-           string key = (string)json["key"];
-           string thumb = (string)json["thumb"];
            string format = (string)json["format"];
 
                 string respURL;
