@@ -278,7 +278,7 @@ namespace TriluliluDownloader.App.UI
 
                 if (reader.NodeType.Equals(XmlNodeType.Element))
                 {
-                    #region Get -> Pers
+                    #region Get -> Titlu
                     if (reader.Name == "titlu")
                     {
                         titlu = reader.ReadString();
